@@ -1,0 +1,25 @@
+using LormeDor.Plugins.Front.Dravaren.WPFs.FindClient.DTOs;
+using LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow.DTOs;
+using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.UI;
+using System.Windows;
+
+
+namespace LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow
+{
+    public class ShowBalanceWPF
+    {
+        public static BalanceClientDTO BalanceClient;
+
+        /// <summary>
+        /// Shows the balance dialog on the UI dispatcher and returns whatever the dialog left in
+        /// BalanceClient; nothing here resets it, so an earlier result can come back.
+        /// </summary>
+        public static BalanceClientDTO ShowPopup((IOrder, IViewManager) obj, ClientInfo clientInfo)
+        {
+            UiDispatcher.DispatcherCallback(() => new CheckBalanceWPF(obj, clientInfo) { AllowsTransparency = true, Owner = null, Topmost = true }.ShowDialog());
+
+            return BalanceClient;
+        }
+    }
+}
