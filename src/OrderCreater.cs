@@ -6,7 +6,6 @@ using Resto.Front.Api.Data.Organization.Sections;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Security;
-using Resto.Front.Api.Editors;
 using Resto.Front.Api.Editors.Stubs;
 using Resto.Front.Api.Exceptions;
 using System;

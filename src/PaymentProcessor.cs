@@ -3,7 +3,6 @@ using LormeDor.Plugins.Front.Dravaren.WPFs.FindClient;
 using LormeDor.Plugins.Front.Dravaren.WPFs.FindClient.DTOs;
 using LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow;
 using LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow.DTOs;
-using Resto.Framework.Common.Reactive;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Organization;

@@ -12,11 +12,9 @@ using Resto.Front.Api.Data.Common;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.Data.Payments;
-using Resto.Front.Api.Editors;
 using Resto.Front.Api.Editors.Stubs;
 using Resto.Front.Api.OperationContexts;
 using Resto.Front.Api.UI;
-using Resto.Framework.Common.Validation;
 
 namespace LormeDor.Plugins.Front.Dravaren.Observers
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AustinHarris.JsonRpc;
 using LormeDor.Plugins.Front.Dravaren.ProcessingRequests.DTOs;
-using LormeDor.Plugins.Front.Dravaren.SharedServices;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AustinHarris.JsonRpc;
 using LormeDor.Plugins.Front.Dravaren.ProcessingRequests.DTOs;
-using LormeDor.Plugins.Front.Dravaren.SharedServices;
 using Resto.Front.Api;
 
 namespace LormeDor.Plugins.Front.Dravaren.SendingRequests

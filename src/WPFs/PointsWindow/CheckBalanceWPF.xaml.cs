@@ -33,7 +33,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow
                 // Points that may be written off are capped at MaxPercent of the total and at the
                 // balance, e.g. 1500 at 10% gives 150.00; with a balance of 90, 90 is shown.
                 var canWriteOff = order.ResultSum * (clientInfo.Data.MaxPercent / _100);
-                if (canWriteOff > clientInfo.Data.Bonus)
+                if (canWriteOff > (decimal)clientInfo.Data.Bonus)
                     bonusesToWriteOff.Text = clientInfo.Data.Bonus.ToString();
                 else
                     bonusesToWriteOff.Text = canWriteOff.ToString("#.00");

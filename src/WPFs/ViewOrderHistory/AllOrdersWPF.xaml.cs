@@ -2,7 +2,6 @@ using LormeDor.Plugins.Front.Dravaren.DTOs;
 using LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
-using Resto.Front.Api.Attributes.JetBrains;
 using Resto.Front.Api.Data.Orders;
 using System.Collections.Generic;
 using System.Linq;

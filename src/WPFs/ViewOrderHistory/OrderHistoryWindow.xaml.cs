@@ -1,6 +1,5 @@
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
-using Resto.Front.Api.Attributes.JetBrains;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Screens;
 using Resto.Front.Api.UI;
