@@ -1,5 +1,7 @@
 using System;
+using System.Linq;
 using Resto.Front.Api;
+using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Attributes;
 using Resto.Front.Api.UI;
 using System.Reactive.Disposables;
@@ -67,8 +69,20 @@ namespace LormeDor.Plugins.Front.Dravaren
                 if (AppSettings.Default.EnableWS)
                 {
                     PluginContext.Operations.AddButtonToPluginsMenu(Resources.RestartWebSocketClient, StartWsHand);
+                    PluginContext.Operations.AddButtonToPluginsMenu("SetInfo", SetInfo);
                     _subscriptions.Add(new CafeSessionsObserver());
                     StartWs();
+
+                    // Open orders are recorded without a push; each later change is compared
+                    // against them.
+                    var partialOrderNotification = PartialOrderNotification.GetInstance();
+                    foreach (var order in PluginContext.Operations.GetOrders().Where(o => o.Status < OrderStatus.Closed))
+                    {
+                        partialOrderNotification.AddOrUpdate(order, false);
+                    }
+                    _subscriptions.Add(
+                    PluginContext.Notifications.OrderChanged.Subscribe(args =>
+                        partialOrderNotification.AddOrUpdate(args.Entity)));
                 }
 
                 if (AppSettings.Default.EnablePrintQrBill)

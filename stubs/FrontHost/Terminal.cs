@@ -2,6 +2,7 @@
 using Newtonsoft.Json;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.UI;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -117,6 +118,22 @@ namespace FrontHost
                                 $" [{string.Join(", ", order.Items.Select(i => $"{i.Name} x{i.Amount}"))}]" +
                                 (order.Payments.Any() ? $" payments [{string.Join(", ", order.Payments.Select(p => $"{p.Type.Name} {p.Sum}"))}]" : ""));
                         break;
+                    case "order":
+                        var created = CreateOrder(int.Parse(words[1]), string.Join(" ", words.Skip(2)));
+                        Output.WriteLine($"[HOST] order #{created.Number} {created.Id} on table {words[1]}");
+                        break;
+                    case "move":
+                        MoveOrder(FindOrder(words[1]), words.Skip(2).Select(int.Parse));
+                        break;
+                    case "bill":
+                        Operations.PrintBillCheque(Operations.AuthenticateByPin(""), FindOrder(words[1]), default);
+                        break;
+                    case "pay":
+                        Pay(FindOrder(words[1]), string.Join(" ", words.Skip(2)));
+                        break;
+                    case "session":
+                        Session(words[1] == "open");
+                        break;
                     case "quit":
                         Dispose();
                         return false;
@@ -132,7 +149,60 @@ namespace FrontHost
             return true;
         }
 
-        public const string Help = "menu | press <number or caption> | orders | quit";
+        public const string Help = "menu | press <number or caption> | orders | order <table> <product>[*amount], ... | " +
+            "move <order> <table> ... | bill <order> | pay <order> <payment type> | session open|close | quit";
+
+        /// <summary>Opens an order on a table with products given as "name[*amount], ...".</summary>
+        public Order CreateOrder(int tableNumber, string products)
+        {
+            var session = new EditSession(Data);
+            var order = session.CreateTableOrder(Data.Tables.Where(t => t.Number == tableNumber));
+            AddProducts(session, order, products);
+            Operations.SubmitChanges(Operations.AuthenticateByPin(""), session);
+            return order;
+        }
+
+        private void AddProducts(EditSession session, Order order, string products)
+        {
+            foreach (var part in products.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var nameAndAmount = part.Split('*');
+                var product = Data.Products.First(p => string.Equals(p.Name, nameAndAmount[0].Trim(), StringComparison.OrdinalIgnoreCase));
+                var amount = nameAndAmount.Length > 1 ? decimal.Parse(nameAndAmount[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 1m;
+                session.AddOrderProductItem(amount, product, order, null, null, OrderItemCourse.NoCourse);
+            }
+        }
+
+        public void MoveOrder(Order order, IEnumerable<int> tableNumbers)
+        {
+            order.Tables = tableNumbers.Select(n => Data.Tables.First(t => t.Number == n)).ToList();
+            Operations.Changed(order);
+        }
+
+        /// <summary>Pays what is left of the order with one payment type and closes it.</summary>
+        public void Pay(Order order, string paymentTypeName)
+        {
+            var credentials = Operations.AuthenticateByPin("");
+            var paymentType = Data.PaymentTypes.First(p => string.Equals(p.Name, paymentTypeName, StringComparison.OrdinalIgnoreCase));
+            var left = order.ResultSum - order.Payments.Sum(p => p.Sum);
+            if (left > 0)
+            {
+                var session = Operations.CreateEditSession();
+                session.AddPaymentItem(left, null, paymentType, order);
+                Operations.SubmitChanges(credentials, session);
+            }
+            Operations.PayOrder(credentials, order, null);
+        }
+
+        public void Session(bool open)
+        {
+            Operations.CafeSessionOpen = open;
+            var args = ((IReceiptPrinter)Operations.Printer, (IViewManager)Operations.ViewManager);
+            if (open)
+                Notifications.CafeSessionOpening.OnNext(args);
+            else
+                Notifications.CafeSessionClosing.OnNext(args);
+        }
 
         /// <summary>Presses a plug-in menu button by its number in the menu or by its caption.</summary>
         public void Press(string button)

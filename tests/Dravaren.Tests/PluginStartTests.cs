@@ -25,6 +25,7 @@ namespace Dravaren.Tests
             Assert.Contains("Dravaren authorization", captions);
             Assert.Contains("Restart WebSocket client", captions);
             Assert.Contains("Order history by phone", captions);
+            Assert.Contains("SetInfo", captions);
 
             var text = _fixture.Text;
             Assert.Contains("[NOTIFICATION] Dravaren Plugin: Plugin started", text);
