@@ -180,6 +180,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                     _balanceClient.SumOrder = order.FullSum;
                     // Same derivation as in BeforeDoCheque, but from the order passed to Pay.
                     _balanceClient.SumCheck = order.ResultSum - _balanceClient.PayedBonus;
+                    HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.PostRequest, "bonus", _balanceClient);
                 }
             }
             catch (Exception e)

@@ -39,8 +39,8 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
 
             }
             // The bonus payment type must resolve from DefaultPaymentTypeId; without it, the
-            // new-order and payment-screen handlers are never subscribed and a warning is shown
-            // instead.
+            // new-order, payment-screen and cheque handlers are never subscribed and a warning is
+            // shown instead.
             _Quiqobonuses = PluginContext.Operations.TryGetPaymentTypeById(AppSettings.Default.DefaultPaymentTypeId);
             if (_Quiqobonuses != null)
             {
@@ -50,6 +50,9 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
 
                 _subscriptions.Add(PluginContext.Notifications.NavigatingToPaymentScreen
                 .Subscribe(NavigatingToPaymentScreen));
+
+                _subscriptions.Add(PluginContext.Notifications.BeforeDoCheque
+                .Subscribe(BeforeDoCheque));
             }
             else
             {
@@ -75,10 +78,10 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                         CrmId = "11",
                         SumOrder = obj.Item1.ResultSum,
                     };
-                    // Matched by payment item Id against the bonus payment type Id. Example:
-                    // ResultSum 1000 with a 300 bonus payment gives SumCheck 700 and PayedBonus
-                    // 300.
-                    var sum = obj.Item1.Payments.FirstOrDefault(item => item.Id == _Quiqobonuses.Id);
+                    // Matched by the payment item's type Id against the bonus payment type Id.
+                    // Example: ResultSum 1000 with a 300 bonus payment gives SumCheck 700 and
+                    // PayedBonus 300.
+                    var sum = obj.Item1.Payments.FirstOrDefault(item => item.Type.Id == _Quiqobonuses.Id);
                     if (sum != null)
                     {
                         balanceClientDTO.SumCheck = obj.Item1.ResultSum - sum.Sum;
@@ -90,6 +93,7 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                         balanceClientDTO.PayedBonus = 0m;
                     }
                     _bonusDelivery.Remove(obj.Item1.Id);
+                    HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.PostRequest, "bonus", balanceClientDTO);
                 }
 
 
@@ -110,7 +114,7 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
             {
                 if (_bonusDelivery.TryGetValue(obj.Item1.Id, out ClientInfo card))
                 {
-                    if (!obj.Item1.Payments.Any(item => item.Id == _Quiqobonuses.Id))
+                    if (!obj.Item1.Payments.Any(item => item.Type.Id == _Quiqobonuses.Id))
                     {
 
                         var order = obj.Item1;
@@ -146,10 +150,29 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
             }
         }
 
+        /// <summary>
+        /// Looks the delivery's phone up once and keeps the client found; a phone with no client
+        /// keeps nothing.
+        /// </summary>
         private void DeliveryOrderCreated(EntityChangedEventArgs<IDeliveryOrder> obj)
         {
             var order = obj.Entity;
-            _ = _bonusDelivery.ContainsKey(order.Id);
+            if (_bonusDelivery.ContainsKey(order.Id))
+            {
+                return;
+            }
+            try
+            {
+                var client = HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.GetRequest, "clients?phone=" + Uri.EscapeDataString(order.Phone));
+                if (client?.Data != null)
+                {
+                    _bonusDelivery[order.Id] = client;
+                }
+            }
+            catch (Exception ex)
+            {
+                PluginContext.Log.Error("DeliveryObserver DeliveryOrderCreated ex", ex);
+            }
         }
 
         /// <summary>
@@ -159,6 +182,14 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
         {
             var order = obj.Entity;
             var payDeliveryRequest = new DeliveryPayRequest(AppSettings.Default.Key, order.Id, order.Phone);
+            try
+            {
+                HttpClientDravaren.SendRequest<object>(DravarenConstans.PostRequest, "delivery/pay", payDeliveryRequest);
+            }
+            catch (Exception ex)
+            {
+                PluginContext.Log.Error("DeliveryObserver DeliveryOrderClosed ex", ex);
+            }
         }
 
         public void Dispose()

@@ -2,6 +2,7 @@
 // DravarenServer.exe.config; each line typed on the console goes to the plug-in as one frame.
 using System;
 using System.Configuration;
+using System.IO;
 
 namespace DravarenServer
 {
@@ -10,7 +11,7 @@ namespace DravarenServer
         public static int Main(string[] args)
         {
             var settings = ConfigurationManager.AppSettings;
-            using (var server = new Server(int.Parse(settings["Port"]), settings["SocketPath"], Console.Out))
+            using (var server = new Server(int.Parse(settings["Port"]), settings["SocketPath"], Path.Combine(AppDomain.CurrentDomain.BaseDirectory, settings["DataFile"]), Console.Out))
             {
                 server.Start();
                 string line;

@@ -1,8 +1,11 @@
 // Stand-in for the Dravaren loyalty service: takes the plug-in's WebSocket, prints what the plug-in
-// sends and sends it the lines typed on the console.
+// sends and sends it the lines typed on the console; answers the loyalty REST API under /api.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using WebSocketSharp;
@@ -16,14 +19,119 @@ namespace DravarenServer
         private readonly string _socketPath;
         private readonly object _lock = new object();
 
-        public Server(int port, string socketPath, TextWriter output)
+        public Server(int port, string socketPath, string dataFile, TextWriter output)
         {
             Output = output;
             _socketPath = socketPath;
+            Data = JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(dataFile));
             _http = new HttpServer(IPAddress.Loopback, port);
             _http.Log.Output = (data, path) => { };
             _http.AddWebSocketService<TerminalSocket>(socketPath, socket => socket.Server = this);
+            _http.OnGet += (sender, e) => Answer(e);
+            _http.OnPost += (sender, e) => Answer(e);
         }
+
+        public ServerData Data { get; }
+
+        /// <summary>Every bonus and delivery pay request received, as JSON.</summary>
+        public List<string> Records { get; } = new List<string>();
+
+        private readonly HashSet<string> _tokens = new HashSet<string>();
+
+        private void Answer(HttpRequestEventArgs e)
+        {
+            var request = e.Request;
+            string body;
+            using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                body = reader.ReadToEnd();
+            var path = request.Url.AbsolutePath.TrimEnd('/');
+            int status;
+            object reply;
+            try
+            {
+                lock (_lock)
+                    status = Route(request.HttpMethod, path, request.QueryString, request.Headers["Authorization"], body, out reply);
+            }
+            catch (Exception ex)
+            {
+                status = 400;
+                reply = new { message = ex.Message };
+            }
+            Output.WriteLine($"[HTTP] {request.HttpMethod} {request.Url.PathAndQuery} {body} -> {status}");
+
+            var bytes = Encoding.UTF8.GetBytes(reply as string ?? JsonConvert.SerializeObject(reply));
+            e.Response.StatusCode = status;
+            e.Response.ContentType = reply is string ? "text/plain" : "application/json";
+            e.Response.ContentLength64 = bytes.Length;
+            e.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            e.Response.OutputStream.Close();
+        }
+
+        private int Route(string method, string path, System.Collections.Specialized.NameValueCollection query, string authorization, string body, out object reply)
+        {
+            reply = new { message = "not found" };
+            if (method == "POST" && path == "/api/auth")
+            {
+                var login = JObject.Parse(body);
+                var staff = Data.Staff.FirstOrDefault(s => s.Login == (string)login["login"] && s.Password == (string)login["password"]);
+                if (staff == null)
+                {
+                    reply = new { message = "wrong login or password" };
+                    return 401;
+                }
+                var token = Guid.NewGuid().ToString("N");
+                _tokens.Add(token);
+                reply = new { data = new { access_token = token, refresh_token = Guid.NewGuid().ToString("N"), company_id = staff.CompanyId, stuff_id = staff.StuffId } };
+                return 200;
+            }
+            if (path.StartsWith("/api/"))
+            {
+                if (authorization == null || !authorization.StartsWith("Bearer ") || !_tokens.Contains(authorization.Substring(7)))
+                {
+                    reply = new { message = "unauthorized" };
+                    return 401;
+                }
+                if (method == "GET" && path == "/api/clients")
+                {
+                    var client = Data.Clients.FirstOrDefault(c =>
+                        (query["phone"] != null && c.Phone == query["phone"]) ||
+                        (query["card"] != null && c.Card == query["card"]) ||
+                        (query["key"] != null && c.Key == query["key"]));
+                    if (client == null)
+                    {
+                        reply = new { message = "client not found" };
+                        return 404;
+                    }
+                    reply = Info(client);
+                    return 200;
+                }
+                if (method == "POST" && path == "/api/bonus")
+                {
+                    var operation = JObject.Parse(body);
+                    var client = Data.Clients.First(c => c.ClientId == (string)operation["client_id"]);
+                    client.Bonus -= (decimal)operation["payed_bonus"];
+                    Record(body);
+                    Output.WriteLine($"[BONUS] client {client.ClientId} paid {(decimal)operation["payed_bonus"]}, balance {client.Bonus}");
+                    reply = Info(client);
+                    return 200;
+                }
+                if (method == "POST" && path == "/api/delivery/pay")
+                {
+                    Record(body);
+                    reply = JObject.Parse(body);
+                    return 200;
+                }
+            }
+            return 404;
+        }
+
+        private void Record(string body) => Records.Add(JObject.Parse(body).ToString(Formatting.None));
+
+        private static object Info(LoyaltyClient client) => new
+        {
+            message = "ok",
+            data = new { client_id = client.ClientId, bonus = client.Bonus, max_percent = client.MaxPercent, first_name = client.FirstName, last_name = client.LastName }
+        };
 
         public TextWriter Output { get; }
 
@@ -63,6 +171,32 @@ namespace DravarenServer
         {
             _http.Stop();
         }
+    }
+
+    public class ServerData
+    {
+        public List<StaffMember> Staff { get; set; } = new List<StaffMember>();
+        public List<LoyaltyClient> Clients { get; set; } = new List<LoyaltyClient>();
+    }
+
+    public class StaffMember
+    {
+        public string Login { get; set; }
+        public string Password { get; set; }
+        public int CompanyId { get; set; }
+        public int StuffId { get; set; }
+    }
+
+    public class LoyaltyClient
+    {
+        public string ClientId { get; set; }
+        public string Phone { get; set; }
+        public string Card { get; set; }
+        public string Key { get; set; }
+        public decimal Bonus { get; set; }
+        public decimal MaxPercent { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
     }
 
     public class TerminalSocket : WebSocketBehavior

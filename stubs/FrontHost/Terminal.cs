@@ -2,6 +2,7 @@
 using Newtonsoft.Json;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Data.Organization;
 using Resto.Front.Api.UI;
 using System;
 using System.Collections.Generic;
@@ -122,6 +123,13 @@ namespace FrontHost
                         var created = CreateOrder(int.Parse(words[1]), string.Join(" ", words.Skip(2)));
                         Output.WriteLine($"[HOST] order #{created.Number} {created.Id} on table {words[1]}");
                         break;
+                    case "delivery":
+                        var delivery = CreateDelivery(words[1], string.Join(" ", words.Skip(2)));
+                        Output.WriteLine($"[HOST] delivery #{delivery.Number} {delivery.Id} for {delivery.Phone}");
+                        break;
+                    case "payscreen":
+                        OpenPaymentScreen(FindOrder(words[1]));
+                        break;
                     case "move":
                         MoveOrder(FindOrder(words[1]), words.Skip(2).Select(int.Parse));
                         break;
@@ -150,7 +158,7 @@ namespace FrontHost
         }
 
         public const string Help = "menu | press <number or caption> | orders | order <table> <product>[*amount], ... | " +
-            "move <order> <table> ... | bill <order> | pay <order> <payment type> | session open|close | quit";
+            "delivery <phone> <product>[*amount], ... | move <order> <table> ... | bill <order> | payscreen <order> | pay <order> <payment type> | session open|close | quit";
 
         /// <summary>Opens an order on a table with products given as "name[*amount], ...".</summary>
         public Order CreateOrder(int tableNumber, string products)
@@ -171,6 +179,23 @@ namespace FrontHost
                 var amount = nameAndAmount.Length > 1 ? decimal.Parse(nameAndAmount[1].Trim(), System.Globalization.CultureInfo.InvariantCulture) : 1m;
                 session.AddOrderProductItem(amount, product, order, null, null, OrderItemCourse.NoCourse);
             }
+        }
+
+        /// <summary>Creates a delivery for a phone with products given as "name[*amount], ...".</summary>
+        public Order CreateDelivery(string phone, string products)
+        {
+            var session = new EditSession(Data);
+            var orderType = Data.OrderTypes.FirstOrDefault(t => t.OrderServiceType == OrderServiceTypes.DeliveryToCustomer);
+            var order = (Order)session.CreateDeliveryOrder(DateTime.Now, phone, null, DateTime.Now.AddHours(1), orderType, null, null);
+            AddProducts(session, order, products);
+            Operations.SubmitChanges(Operations.AuthenticateByPin(""), session);
+            return order;
+        }
+
+        public void OpenPaymentScreen(Order order)
+        {
+            var pointOfSale = new PointOfSale();
+            Notifications.NavigatingToPaymentScreen.OnNext((order, pointOfSale, Operations, Operations.ViewManager, pointOfSale));
         }
 
         public void MoveOrder(Order order, IEnumerable<int> tableNumbers)

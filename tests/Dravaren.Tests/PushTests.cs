@@ -40,6 +40,8 @@ namespace Dravaren.Tests
         [Fact]
         public void J9_SessionOpeningAndClosingPushTerminalStatus()
         {
+            JToken[] Pushes() => _fixture.Frames().Where(f => (string)f["method"] == "GetTerminalStatus").Select(f => f["params"]).ToArray();
+            var before = Pushes().Length;
             try
             {
                 _fixture.Terminal.Session(false);
@@ -50,8 +52,8 @@ namespace Dravaren.Tests
                 _fixture.Terminal.Operations.CafeSessionOpen = true;
             }
 
-            var pushes = _fixture.Frames().Where(f => (string)f["method"] == "GetTerminalStatus").Select(f => f["params"]).ToList();
-            Assert.Equal(new[] { false, true }, pushes.Skip(pushes.Count - 2).Select(p => (bool)p["IsCafeSessionOpen"]));
+            Assert.True(TerminalFixture.WaitUntil(() => Pushes().Length == before + 2));
+            Assert.Equal(new[] { false, true }, Pushes().Skip(before).Select(p => (bool)p["IsCafeSessionOpen"]));
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace Dravaren.Tests
             DataFolder = Path.Combine(Path.GetTempPath(), "dravaren-tests-" + Guid.NewGuid().ToString("N"));
             Settings = Terminal.ReadSettings(Path.Combine(Folder, "FrontHost.exe"));
             var server = ConfigurationManager.OpenExeConfiguration(Path.Combine(Folder, "DravarenServer.exe")).AppSettings.Settings;
-            Server = new DravarenServer.Server(int.Parse(server["Port"].Value), server["SocketPath"].Value, TextWriter.Synchronized(new StringWriter()));
+            Server = new DravarenServer.Server(int.Parse(server["Port"].Value), server["SocketPath"].Value, Path.Combine(Folder, server["DataFile"].Value), TextWriter.Synchronized(new StringWriter()));
             Server.Start();
             Terminal = NewTerminal(out var output);
             Output = output;

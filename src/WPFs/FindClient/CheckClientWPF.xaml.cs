@@ -67,6 +67,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.FindClient
                 // "+" from the number, e.g. "+15551234" becomes "15551234". A missing phone field
                 // gives a null reference, which lands in the catch.
                 string phoneNumber = JsonConvert.DeserializeObject<PhoneDto>(JsonConvert.SerializeObject(value)).PhoneNumber.Replace("+", string.Empty);
+
+                ShowCheckClientWPF.ClientInfo = HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.GetRequest, "clients?phone=" + Uri.EscapeDataString(phoneNumber));
             }
             catch (Exception e1)
             {
@@ -90,6 +92,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.FindClient
 
                 // Same JSON round trip, mapping the dialog result onto CardDTO.
                 var cardNumber = JsonConvert.DeserializeObject<CardDTO>(JsonConvert.SerializeObject(value)).Result;
+
+                ShowCheckClientWPF.ClientInfo = HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.GetRequest, "clients?card=" + Uri.EscapeDataString(cardNumber));
             }
             catch (Exception e1)
             {
@@ -131,7 +135,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.FindClient
 
         private static bool CheckSale((string, IOrder, IOperationService, IViewManager) arg)
         {
-            JsonConvert.DeserializeObject<KeyDTO>(arg.Item1);
+            var key = JsonConvert.DeserializeObject<KeyDTO>(arg.Item1);
+            ShowCheckClientWPF.ClientInfo = HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.GetRequest, "clients?key=" + Uri.EscapeDataString(key.Key));
 
             return true;
         }

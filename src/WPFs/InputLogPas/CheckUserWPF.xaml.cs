@@ -1,5 +1,6 @@
 using LormeDor.Plugins.Front.Dravaren.Properties;
 using LormeDor.Plugins.Front.Dravaren.SendingRequests.DTOs;
+using LormeDor.Plugins.Front.Dravaren.WPFs.InputLogPas.DTOs;
 using Newtonsoft.Json;
 using Resto.Front.Api;
 using Resto.Front.Api.UI;
@@ -47,6 +48,11 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.InputLogPas
                     login = login.Text,
                     password = password.Text
                 };
+                HttpClientDravaren.SendRequest<TokenDTO>(DravarenConstans.AuthRequest, "auth", user);
+
+                Close();
+
+                vm.Item1.ShowOkPopup(Properties.Resources.Authorization, Properties.Resources.AuthorizationSuccessful);
 
                 PluginContext.Log.Info("Authorization is succesfull. Data saved in EntityStorage");
             }
