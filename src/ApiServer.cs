@@ -146,11 +146,15 @@ namespace LormeDor.Plugins.Front.Dravaren
                     dataStream.Write(byteArr, 0, byteArr.Length);
                 }
                 PluginContext.Log.Info("request.GetResponse();");
-                var response = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
+                string response;
+                using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
+                {
+                    response = reader.ReadToEnd();
+                }
                 //logout from resto api 
                 var logout = (HttpWebRequest)WebRequest.Create(_trnData.URL + "/resto/api/logout?key=" + key);
                 logout.Timeout = 1000;
-                logout.GetResponse();
+                logout.GetResponse().Close();
 
                 PluginContext.Log.Info("DeserializeObject (Olap)");
                 var apiResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(response);
@@ -162,7 +166,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                 // The same logout is sent on failure; if it throws too, that exception replaces
                 // the original one.
                 var logout = (HttpWebRequest)WebRequest.Create(_trnData.URL + "/resto/api/logout?key=" + key);
-                logout.GetResponse();
+                logout.GetResponse().Close();
                 throw ex;
             }
         }
@@ -180,7 +184,11 @@ namespace LormeDor.Plugins.Front.Dravaren
                 request.Timeout = 10000;
 
                 //get response  
-                var response = new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
+                string response;
+                using (var reader = new StreamReader(request.GetResponse().GetResponseStream()))
+                {
+                    response = reader.ReadToEnd();
+                }
                 PluginContext.Log.Info("Token received");
                 return response;
             }

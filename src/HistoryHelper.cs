@@ -28,17 +28,17 @@ namespace LormeDor.Plugins.Front.Dravaren
                 DeliveryAdress = string.IsNullOrEmpty(apiResponse[0].Address) ? "Empty" : apiResponse[0].Address,
                 Cashier = apiResponse[0].Cashier,
                 CashRegisterName = apiResponse[0].CashRegisterName,
-                DiscountSum = apiResponse[0].DiscountSum,
-                DishDiscountSumInt = apiResponse[0].DishDiscountSumInt,
                 IsDelivery = apiResponse[0].IsDelivery,
                 OrderDiscounts = apiResponse[0].OrderDiscounts
             };
 
-            // VAT is summed over every row, while each row is also sorted into dishes or
-            // modifiers.
+            // VAT, the dish sums and the discount are summed over every row, while each row is
+            // also sorted into dishes or modifiers.
             foreach (var product in apiResponse)
             {
                 order.VATSum += product.VATSum;
+                order.DishDiscountSumInt += product.DishDiscountSumInt;
+                order.DiscountSum += product.DiscountSum;
                 ModifyOrder(product, ref order);
             }
             return order;
@@ -170,8 +170,9 @@ namespace LormeDor.Plugins.Front.Dravaren
                             new XAttribute("right", $"{Convert.ToDecimal(orderInfo.DishDiscountSumInt + orderInfo.DiscountSum)}")));
 
                 // OrderDiscounts may hold one GUID or a list of them; a text shorter than 25
-                // characters is read as a single GUID, otherwise as a JSON array.
-                if (!string.IsNullOrEmpty(orderInfo.OrderDiscounts.ToString()))
+                // characters is read as a single GUID, otherwise as a JSON array. An order with no
+                // discount has none.
+                if (!string.IsNullOrEmpty(orderInfo.OrderDiscounts?.ToString()))
                 {
                     var guids = new List<Guid>();
                     if (orderInfo.OrderDiscounts.ToString().Length < 25)

@@ -1,5 +1,6 @@
 // Stand-in for the Dravaren loyalty service: takes the plug-in's WebSocket, prints what the plug-in
 // sends and sends it the lines typed on the console; answers the loyalty REST API under /api.
+// Also stands in for the back-office report server under /resto/api (login, OLAP sales report, logout).
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -7,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Security.Cryptography;
 using System.Text;
 using WebSocketSharp;
 using WebSocketSharp.Server;
@@ -24,6 +26,15 @@ namespace DravarenServer
             Output = output;
             _socketPath = socketPath;
             Data = JsonConvert.DeserializeObject<ServerData>(File.ReadAllText(dataFile));
+            // Sales days are kept relative to today: DaysAgo and the precheque's time of day give
+            // the open date and the precheque time.
+            foreach (var row in Data.Sales)
+            {
+                var day = DateTime.Today.AddDays(-(int)row["DaysAgo"]);
+                row.Remove("DaysAgo");
+                row["OpenDate.Typed"] = day.ToString("yyyy-MM-dd");
+                row["PrechequeTime"] = (day + TimeSpan.Parse((string)row["PrechequeTime"])).ToString("yyyy-MM-ddTHH:mm:ss");
+            }
             _http = new HttpServer(IPAddress.Loopback, port);
             _http.Log.Output = (data, path) => { };
             _http.AddWebSocketService<TerminalSocket>(socketPath, socket => socket.Server = this);
@@ -37,6 +48,10 @@ namespace DravarenServer
         public List<string> Records { get; } = new List<string>();
 
         private readonly HashSet<string> _tokens = new HashSet<string>();
+        private readonly HashSet<string> _reportKeys = new HashSet<string>();
+
+        /// <summary>Every OLAP request received by the report server, as JSON.</summary>
+        public List<string> ReportRequests { get; } = new List<string>();
 
         private void Answer(HttpRequestEventArgs e)
         {
@@ -70,6 +85,8 @@ namespace DravarenServer
         private int Route(string method, string path, System.Collections.Specialized.NameValueCollection query, string authorization, string body, out object reply)
         {
             reply = new { message = "not found" };
+            if (path.StartsWith("/resto/api/"))
+                return Report(method, path, query, body, out reply);
             if (method == "POST" && path == "/api/auth")
             {
                 var login = JObject.Parse(body);
@@ -125,6 +142,68 @@ namespace DravarenServer
             return 404;
         }
 
+        private int Report(string method, string path, System.Collections.Specialized.NameValueCollection query, string body, out object reply)
+        {
+            reply = "";
+            if (path == "/resto/api/auth")
+            {
+                var user = Data.ReportUsers.FirstOrDefault(u => u.Login == query["login"] && Sha1(u.Password) == query["pass"]?.ToLowerInvariant());
+                if (user == null)
+                    return 401;
+                var key = Guid.NewGuid().ToString();
+                _reportKeys.Add(key);
+                reply = key;
+                return 200;
+            }
+            if (path == "/resto/api/logout")
+            {
+                _reportKeys.Remove(query["key"] ?? "");
+                return 200;
+            }
+            if (!_reportKeys.Contains(query["key"] ?? ""))
+                return 401;
+            if (method == "POST" && path == "/resto/api/v2/reports/olap")
+            {
+                ReportRequests.Add(JObject.Parse(body).ToString(Formatting.None));
+                reply = new { data = Olap(JObject.Parse(body)) };
+                return 200;
+            }
+            return 404;
+        }
+
+        /// <summary>
+        /// The sales rows whose open date lies in the filter's range, grouped by the row fields,
+        /// with the aggregate fields summed.
+        /// </summary>
+        private List<JObject> Olap(JObject request)
+        {
+            var range = request["filters"]["OpenDate.Typed"];
+            var from = (string)range["from"];
+            var to = (string)range["to"];
+            var groupBy = request["groupByRowFields"].Select(f => (string)f).ToList();
+            var aggregate = request["aggregateFields"].Select(f => (string)f).ToList();
+
+            return Data.Sales
+                .Where(r => string.CompareOrdinal((string)r["OpenDate.Typed"], from) >= 0 && string.CompareOrdinal((string)r["OpenDate.Typed"], to) <= 0)
+                .GroupBy(r => string.Join("\u0001", groupBy.Select(f => r[f]?.ToString(Formatting.None) ?? "null")))
+                .Select(g =>
+                {
+                    var row = new JObject();
+                    foreach (var field in groupBy)
+                        row[field] = g.First()[field]?.DeepClone() ?? JValue.CreateNull();
+                    foreach (var field in aggregate)
+                        row[field] = g.Sum(r => (decimal?)r[field] ?? 0m);
+                    return row;
+                })
+                .ToList();
+        }
+
+        private static string Sha1(string text)
+        {
+            using (var sha1 = SHA1.Create())
+                return string.Concat(sha1.ComputeHash(Encoding.UTF8.GetBytes(text)).Select(b => b.ToString("x2")));
+        }
+
         private void Record(string body) => Records.Add(JObject.Parse(body).ToString(Formatting.None));
 
         private static object Info(LoyaltyClient client) => new
@@ -177,6 +256,14 @@ namespace DravarenServer
     {
         public List<StaffMember> Staff { get; set; } = new List<StaffMember>();
         public List<LoyaltyClient> Clients { get; set; } = new List<LoyaltyClient>();
+        public List<ReportUser> ReportUsers { get; set; } = new List<ReportUser>();
+        public List<JObject> Sales { get; set; } = new List<JObject>();
+    }
+
+    public class ReportUser
+    {
+        public string Login { get; set; }
+        public string Password { get; set; }
     }
 
     public class StaffMember

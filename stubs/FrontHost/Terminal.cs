@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 using Resto.Front.Api.Data.Organization;
+using Resto.Front.Api.Data.Screens;
 using Resto.Front.Api.UI;
 using System;
 using System.Collections.Generic;
@@ -130,6 +131,9 @@ namespace FrontHost
                     case "payscreen":
                         OpenPaymentScreen(FindOrder(words[1]));
                         break;
+                    case "screen":
+                        Notifications.ScreenChanged.OnNext(words[1] == "delivery" ? new DeliveryOrderEditScreen(FindOrder(words[2])) : (IScreen)new Screen());
+                        break;
                     case "move":
                         MoveOrder(FindOrder(words[1]), words.Skip(2).Select(int.Parse));
                         break;
@@ -158,7 +162,7 @@ namespace FrontHost
         }
 
         public const string Help = "menu | press <number or caption> | orders | order <table> <product>[*amount], ... | " +
-            "delivery <phone> <product>[*amount], ... | move <order> <table> ... | bill <order> | payscreen <order> | pay <order> <payment type> | session open|close | quit";
+            "delivery <phone> <product>[*amount], ... | move <order> <table> ... | bill <order> | payscreen <order> | screen delivery <order> | screen leave | pay <order> <payment type> | session open|close | quit";
 
         /// <summary>Opens an order on a table with products given as "name[*amount], ...".</summary>
         public Order CreateOrder(int tableNumber, string products)

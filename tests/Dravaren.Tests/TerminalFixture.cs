@@ -22,6 +22,9 @@ namespace Dravaren.Tests
         public TerminalFixture()
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "dravaren-tests-" + Guid.NewGuid().ToString("N"));
+            // The report server's address and login, as the terminal ships them.
+            Directory.CreateDirectory(DataFolder);
+            File.Copy(Path.Combine(Folder, "PluginData", "TRNData.json"), Path.Combine(DataFolder, "TRNData.json"));
             Settings = Terminal.ReadSettings(Path.Combine(Folder, "FrontHost.exe"));
             var server = ConfigurationManager.OpenExeConfiguration(Path.Combine(Folder, "DravarenServer.exe")).AppSettings.Settings;
             Server = new DravarenServer.Server(int.Parse(server["Port"].Value), server["SocketPath"].Value, Path.Combine(Folder, server["DataFile"].Value), TextWriter.Synchronized(new StringWriter()));
