@@ -143,10 +143,7 @@ namespace Resto.Front.Api.Attributes
     {
         public PluginLicenseModuleIdAttribute(int moduleId)
         {
-            ModuleId = moduleId;
         }
-
-        public int ModuleId { get; }
     }
 }
 
@@ -171,10 +168,7 @@ namespace Resto.Front.Api.Exceptions
     {
         public PaymentTypeConfigurationException(Guid paymentItemId, string message) : base(message)
         {
-            PaymentItemId = paymentItemId;
         }
-
-        public Guid PaymentItemId { get; }
     }
 }
 

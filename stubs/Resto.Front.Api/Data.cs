@@ -46,7 +46,6 @@ namespace Resto.Front.Api.Data.Orders
 
     public interface IOrderGuestItem : IOrderGuestItemStub
     {
-        Guid Id { get; }
     }
 
     public interface IPaymentItem
