@@ -195,11 +195,7 @@ namespace FrontHost
             return doc;
         }
 
-        internal Order Own(IOrder order)
-        {
-            lock (_lock)
-                return _data.Orders.FirstOrDefault(o => o.Id == order.Id) ?? throw new InvalidOperationException($"Order {order.Id} not found");
-        }
+        internal Order Own(IOrder order) => (Order)GetOrderById(order.Id);
 
         /// <summary>Raises OrderChanged, or DeliveryOrderChanged for a delivery.</summary>
         internal void Changed(Order order)

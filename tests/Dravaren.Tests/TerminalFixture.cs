@@ -87,20 +87,6 @@ namespace Dravaren.Tests
 
         public string Text => Output.ToString();
 
-        /// <summary>Waits until the terminal's output holds the text, from the given position on.</summary>
-        public bool WaitFor(string text, int from = 0, int seconds = 15)
-        {
-            var until = DateTime.Now.AddSeconds(seconds);
-            while (DateTime.Now < until)
-            {
-                var all = Text;
-                if (all.Length > from && all.IndexOf(text, from, StringComparison.Ordinal) >= 0)
-                    return true;
-                Thread.Sleep(50);
-            }
-            return false;
-        }
-
         public void Dispose()
         {
             Terminal.Activate();
