@@ -75,6 +75,7 @@ namespace DravarenServer
             Output.WriteLine($"[HTTP] {request.HttpMethod} {request.Url.PathAndQuery} {body} -> {status}");
 
             var bytes = Encoding.UTF8.GetBytes(reply as string ?? JsonConvert.SerializeObject(reply));
+            e.Response.KeepAlive = false;
             e.Response.StatusCode = status;
             e.Response.ContentType = reply is string ? "text/plain" : "application/json";
             e.Response.ContentLength64 = bytes.Length;
