@@ -165,8 +165,9 @@ namespace DravarenServer
                 return 401;
             if (method == "POST" && path == "/resto/api/v2/reports/olap")
             {
-                ReportRequests.Add(JObject.Parse(body).ToString(Formatting.None));
-                reply = new { data = Olap(JObject.Parse(body)) };
+                var olap = JObject.Parse(body);
+                ReportRequests.Add(olap.ToString(Formatting.None));
+                reply = new { data = Olap(olap) };
                 return 200;
             }
             return 404;

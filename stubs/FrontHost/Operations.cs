@@ -268,12 +268,8 @@ namespace FrontHost
             return item;
         }
 
-        public INewOrderCompoundItemStub AddOrderCompoundItem(IProduct product, IOrderStub order, IOrderGuestItemStub guest, IProductSize size, OrderItemCourse course)
-        {
-            var item = new OrderItem { ProductId = product.Id, Name = product.Name, Amount = 1, Price = product.Price, GuestId = (guest as Guest)?.Id };
-            Queue(order, () => ((Order)order).Items.Add(item));
-            return item;
-        }
+        public INewOrderCompoundItemStub AddOrderCompoundItem(IProduct product, IOrderStub order, IOrderGuestItemStub guest, IProductSize size, OrderItemCourse course) =>
+            (OrderItem)AddOrderProductItem(1, product, order, guest, size, course);
 
         public void AddOrderModifierItem(int amount, IProduct product, Guid? productGroupId, IOrderStub order, INewOrderCompoundItemStub compoundItem)
         {
