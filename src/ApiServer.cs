@@ -88,8 +88,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                
                 _trnData = Newtonsoft.Json.JsonConvert.DeserializeObject<OLAPDataDTO>(Encoding.Default.GetString(buffer));
             }
-            // GetKey returns null when login fails, and the request below then goes out with an
-            // empty key.
+            // GetKey throws when login fails, so no request goes out without a key.
             var key = GetKey();
             try
             {
@@ -163,11 +162,18 @@ namespace LormeDor.Plugins.Front.Dravaren
             catch (WebException ex)
             {
                 PluginContext.Log.Error("WebException", ex);
-                // The same logout is sent on failure; if it throws too, that exception replaces
-                // the original one.
+                // The same logout is sent on failure; if it throws too, it is only logged and the
+                // original exception goes on with its stack trace.
                 var logout = (HttpWebRequest)WebRequest.Create(_trnData.URL + "/resto/api/logout?key=" + key);
-                logout.GetResponse().Close();
-                throw ex;
+                try
+                {
+                    logout.GetResponse().Close();
+                }
+                catch (WebException logoutEx)
+                {
+                    PluginContext.Log.Error("WebException on logout", logoutEx);
+                }
+                throw;
             }
         }
 
@@ -196,7 +202,7 @@ namespace LormeDor.Plugins.Front.Dravaren
             {
                 PluginContext.Log.Error($"Error in GetKey logic {exp}");
 
-                return null;
+                throw;
             }
         }
 

@@ -169,15 +169,15 @@ namespace LormeDor.Plugins.Front.Dravaren
                             new XAttribute("left", Resources.FullAmount + ":"),
                             new XAttribute("right", $"{Convert.ToDecimal(orderInfo.DishDiscountSumInt + orderInfo.DiscountSum)}")));
 
-                // OrderDiscounts may hold one GUID or a list of them; a text shorter than 25
-                // characters is read as a single GUID, otherwise as a JSON array. An order with no
-                // discount has none.
+                // OrderDiscounts may hold one GUID or a list of them; a text that parses as a GUID
+                // is read as a single one, otherwise as a JSON array. An order with no discount
+                // has none.
                 if (!string.IsNullOrEmpty(orderInfo.OrderDiscounts?.ToString()))
                 {
                     var guids = new List<Guid>();
-                    if (orderInfo.OrderDiscounts.ToString().Length < 25)
+                    if (Guid.TryParse(orderInfo.OrderDiscounts.ToString(), out var single))
                     {
-                        guids.Add(JsonConvert.DeserializeObject<Guid>(orderInfo.OrderDiscounts.ToString()));
+                        guids.Add(single);
                     }
                     else
                     {

@@ -120,11 +120,10 @@ namespace LormeDor.Plugins.Front.Dravaren
                 productSize = productStub.Scale.DefaultSize;
             }
 
-            IOrderProductItemStub productStub1 = session.AddOrderProductItem(item.DishAmountInt, productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
+            // A dish with modifiers is added once, as a compound item that carries them.
+            IOrderProductItemStub productStub1 = item.AssignedModifier != null ? null : session.AddOrderProductItem(item.DishAmountInt, productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
             if (item.AssignedModifier != null)
             {
-                // When a dish has modifiers, a separate compound item for the same product is
-                // added to carry them, next to the plain product line.
                 INewOrderCompoundItemStub productCompoundStub = session.AddOrderCompoundItem(productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
                 FillOrderItemModifiers(item.AssignedModifier, session, orderStub, productStub1, productCompoundStub);
             }

@@ -56,8 +56,8 @@ namespace LormeDor.Plugins.Front.Dravaren
                 else
                 {
                     _balanceClient = null;
-                    // Closing the client search cancels the payment. The catch below turns this
-                    // into PaymentActionFailedException.
+                    // Closing the client search cancels the payment; the cancel passes the catch
+                    // below unchanged.
                     throw new PaymentActionCancelledException();
                 }
                 if (_balanceClient != null)
@@ -73,6 +73,10 @@ namespace LormeDor.Plugins.Front.Dravaren
                     }
                 }
             }
+            catch (PaymentActionCancelledException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 PluginContext.Log.Error($"{ex}");
@@ -83,9 +87,9 @@ namespace LormeDor.Plugins.Front.Dravaren
         {
             try
             {
-                // Reacts only to the tracked order once it is billed, then unsubscribes so the
-                // sums are taken once.
-                if (obj.Entity.Id == _orderId && (obj.Entity.Status == OrderStatus.Bill))
+                // Reacts only to the tracked order once it is billed, closed or deleted, then
+                // unsubscribes so the sums are taken once.
+                if (obj.Entity.Id == _orderId && (obj.Entity.Status >= OrderStatus.Bill))
                 {
                     _balanceClient.SumOrder = obj.Entity.FullSum;
                     // The check sum is the order total less the bonus paid, e.g. 1000 - 150 = 850.
@@ -141,8 +145,8 @@ namespace LormeDor.Plugins.Front.Dravaren
                 else
                 {
                     viewManager.ShowErrorPopup(Resources.ErrorPaymentAdd);
-                    // This exception is created but not thrown; only the popup tells the cashier.
-                    PaymentTypeConfigurationException eh = new PaymentTypeConfigurationException(paymentItem.Id, Resources.ErrorPaymentAdd);
+                    // The popup tells the cashier, and the exception fails the payment.
+                    throw new PaymentTypeConfigurationException(paymentItem.Id, Resources.ErrorPaymentAdd);
                 }
             }
             catch (Exception e)

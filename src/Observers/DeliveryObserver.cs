@@ -138,7 +138,7 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                         {
                             var editorpayment = PluginContext.Operations.CreateEditSession();
                             editorpayment.AddPaymentItem(sumPay, null, _Quiqobonuses, order);
-                            PluginContext.Operations.SubmitChanges(PluginContext.Operations.AuthenticateByPin("YOUR_PIN"), editorpayment);
+                            PluginContext.Operations.SubmitChanges(PluginContext.Operations.AuthenticateByPin(AppSettings.Default.Pin), editorpayment);
                         }
                     }
                 }

@@ -4,6 +4,7 @@ using LormeDor.Plugins.Front.Dravaren.DTOs;
 using LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory.DTOs;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Xunit;
@@ -85,6 +86,12 @@ namespace Dravaren.Tests
             Assert.Equal(600m, Amount(bill, "Full amount:"));
             Assert.Equal(550m, Amount(bill, "Total: "));
 
+            // One discount id, as a plain text, prints too.
+            var single = PastOrder(WithDiscount);
+            single.OrderDiscounts = ((JArray)single.OrderDiscounts)[0].ToString();
+            HistoryHelper.PrintHistory(single);
+            Assert.Contains("Discount: Manager discount", printed.Last().Elements("left").Select(e => e.Value));
+
             // An order with no discount prints too.
             HistoryHelper.PrintHistory(PastOrder(DeliveryWithModifiers));
             Assert.Contains(Pairs(printed.Last()), p => p == "Bread|2   30");
@@ -112,6 +119,13 @@ namespace Dravaren.Tests
             OrderCreater.CreateOrUpdateOrder(PastOrder(LaterDelivery), created);
             Assert.Same(created, orders.Last());
             Assert.Equal(new[] { "Pelmeni x1", "Bread x2", "Borscht x1" }, created.Items.Select(i => $"{i.Name} x{i.Amount}"));
+
+            // A dish with its modifiers is one line that carries them.
+            var dish = created.Items[0];
+            var withModifier = new IntermediateData { Items = new List<Item> { new Item { DishId = dish.ProductId, DishAmountInt = 1, AssignedModifier = new List<Modifier> { new Modifier { ModifierId = created.Items[1].ProductId, ModifierAmountInt = 1 } } } } };
+            OrderCreater.CreateOrUpdateOrder(withModifier, created);
+            Assert.Equal(new[] { "Pelmeni x1", "Bread x2", "Borscht x1", "Pelmeni x1" }, created.Items.Select(i => $"{i.Name} x{i.Amount}"));
+            Assert.Equal("Bread", Assert.Single(created.Items.Last().Modifiers).Name);
 
             var count = orders.Count;
             Assert.Throws<Exception>(() => OrderCreater.CreateOrUpdateOrder(new IntermediateData(), null));

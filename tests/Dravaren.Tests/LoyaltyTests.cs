@@ -5,6 +5,7 @@ using LormeDor.Plugins.Front.Dravaren.WPFs.InputLogPas.DTOs;
 using LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow.DTOs;
 using Newtonsoft.Json.Linq;
 using Resto.Front.Api.Data.Orders;
+using Resto.Front.Api.Exceptions;
 using System;
 using System.IO;
 using System.Linq;
@@ -70,6 +71,13 @@ namespace Dravaren.Tests
             Assert.Equal(600m, (decimal)sent["sum_order"]);
             Assert.Equal(590m, (decimal)sent["sum_check"]);
             Assert.Equal(10m, (decimal)sent["payed_bonus"]);
+
+            // A loyalty payment added with no client balance chosen fails the payment.
+            var operations = _fixture.Terminal.Operations;
+            var processor = (PaymentProcessor)operations.PaymentSystems.Single();
+            var order = _fixture.Terminal.CreateOrder(2, "Kompot");
+            var payment = new PaymentItem { Id = Guid.NewGuid(), Type = _fixture.Terminal.Data.PaymentTypes.Single(p => p.Id == BonusPaymentType), Sum = 100m };
+            Assert.Throws<PaymentActionFailedException>(() => processor.OnPaymentAdded(order, payment, null, operations, null, operations.ViewManager, null));
         }
 
         [Fact]

@@ -137,6 +137,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.FindClient
         {
             var key = JsonConvert.DeserializeObject<KeyDTO>(arg.Item1);
             ShowCheckClientWPF.ClientInfo = HttpClientDravaren.SendRequest<ClientInfo>(DravarenConstans.GetRequest, "clients?key=" + Uri.EscapeDataString(key.Key));
+            // One QR lookup per press of the QR button; later scans go to other handlers.
+            _checkQr = false;
 
             return true;
         }

@@ -45,11 +45,12 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow
             }
             catch (Exception e)
             {
-                // If the error came before vm was set, vm.Item2 is null and the popup call throws
-                // again.
+                // The popup comes from the view manager passed in, as vm may not be set yet, and
+                // the error goes on to the caller, so no closed window is shown.
                 Close();
-                vm.Item2.ShowOkPopup("Dravaren", Properties.Resources.PluginError);
+                obj.Item2.ShowOkPopup("Dravaren", Properties.Resources.PluginError);
                 PluginContext.Log.Error("CheckBalance er", e);
+                throw;
             }
         }
 

@@ -12,11 +12,13 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.PointsWindow
         public static BalanceClientDTO BalanceClient;
 
         /// <summary>
-        /// Shows the balance dialog on the UI dispatcher and returns whatever the dialog left in
-        /// BalanceClient; nothing here resets it, so an earlier result can come back.
+        /// Clears BalanceClient, shows the balance dialog on the UI dispatcher and returns what the
+        /// dialog left in it, so an earlier result does not come back.
         /// </summary>
         public static BalanceClientDTO ShowPopup((IOrder, IViewManager) obj, ClientInfo clientInfo)
         {
+            BalanceClient = null;
+
             UiDispatcher.DispatcherCallback(() => new CheckBalanceWPF(obj, clientInfo) { AllowsTransparency = true, Owner = null, Topmost = true }.ShowDialog());
 
             return BalanceClient;

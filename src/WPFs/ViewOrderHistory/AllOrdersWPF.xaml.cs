@@ -3,6 +3,7 @@ using LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory;
 using Resto.Front.Api;
 using Resto.Front.Api.Attributes;
 using Resto.Front.Api.Data.Orders;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -25,7 +26,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
 
             Resources.Add(SystemParameters.VerticalScrollBarWidthKey, 50.0);
 
-            // Rows are added in list order, so SelectedIndex indexes _previewResults directly.
+            // Each row's item is its PreviewResult, which the row's buttons read.
             foreach (var item in previewResults)
             {
                 griedBanquet.Items.Add(item);
@@ -48,10 +49,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
             int selectedRow;
             try
             {
-                // The button sits inside the row, but the row used is the grid's selection; with
-                // nothing selected this is -1 and the indexer throws, which the catch reports as a
-                // print error.
-                selectedRow = griedBanquet.SelectedIndex;
+                // The button sits inside the row, and its row's order is the one printed.
+                selectedRow = _previewResults.IndexOf((PreviewResult)((FrameworkElement)sender).DataContext);
 
                 OLAPOrderResponse findOrder;
                 if (_previewResults[selectedRow].PrechequeTime.HasValue)
@@ -88,16 +87,25 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         /// </summary>
         private void MoreDetailed_Click(object sender, RoutedEventArgs e)
         {
-            // Unlike printing, this has no try, so an empty selection or a failed report request
-            // throws out of the handler.
-            var selectedRow = griedBanquet.SelectedIndex;
+            // As in printing, the row is the one whose button was pressed, and a failed report
+            // request is shown as a warning instead of leaving the handler.
+            var selectedRow = _previewResults.IndexOf((PreviewResult)((FrameworkElement)sender).DataContext);
 
             OLAPOrderResponse findOrder;
             if (_previewResults[selectedRow].PrechequeTime.HasValue)
             {
-                findOrder = ApiServer.GetReport<OLAPOrderResponse>(_previewResults[selectedRow].PrechequeTime.Value.AddDays(-1).ToString("yyyy-MM-dd"),
-                                                                   _previewResults[selectedRow].PrechequeTime.Value.AddDays(1).ToString("yyyy-MM-dd"),
-                                                                   ApiServer.TypeRequest.FullData);
+                try
+                {
+                    findOrder = ApiServer.GetReport<OLAPOrderResponse>(_previewResults[selectedRow].PrechequeTime.Value.AddDays(-1).ToString("yyyy-MM-dd"),
+                                                                       _previewResults[selectedRow].PrechequeTime.Value.AddDays(1).ToString("yyyy-MM-dd"),
+                                                                       ApiServer.TypeRequest.FullData);
+                }
+                catch (Exception ex)
+                {
+                    PluginContext.Log.Error("MoreDetailed report error", ex);
+                    PluginContext.Operations.AddWarningMessage(Properties.Resources.PluginError, "Dravaren");
+                    return;
+                }
             }
             else
             {

@@ -24,8 +24,8 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         private static IDeliveryOrder _deliveryOrders;
 
         /// <summary>
-        /// Static for the same reason; the handler re-sends whatever selection this holds when the
-        /// staff leave the delivery screen.
+        /// Static like the delivery above; a failed update hands the handler the selection and
+        /// delivery it held then, so a window opened later does not change what is re-sent.
         /// </summary>
         private static DTOs.IntermediateData _intermediateOrdes = new DTOs.IntermediateData();
 
@@ -133,7 +133,9 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
                 {
                     // When adding to an existing delivery fails, the update is retried once the
                     // screen changes to anything but the delivery edit screen.
-                    _subscriptions.Add(PluginContext.Notifications.ScreenChanged.Where(w => !(w is IDeliveryOrderEditScreen)).Subscribe<IScreen>(OutFromDelivety));
+                    var failedOrder = _intermediateOrdes;
+                    var failedDelivery = _deliveryOrders;
+                    _subscriptions.Add(PluginContext.Notifications.ScreenChanged.Where(w => !(w is IDeliveryOrderEditScreen)).Subscribe<IScreen>(screen => OutFromDelivety(failedOrder, failedDelivery)));
 
                     PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.ActionsToAddItemsNotify} #{_deliveryOrders.Number}", "Dravaren");
                 }
@@ -151,12 +153,12 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         /// <summary>
         /// Обработчик выхода с экрана доставки
         /// </summary>
-        private static void OutFromDelivety(IScreen screen)
+        private static void OutFromDelivety(DTOs.IntermediateData intermediateOrdes, IDeliveryOrder deliveryOrders)
         {
             // Обновление заказа
             try
             {
-                OrderCreater.CreateOrUpdateOrder(_intermediateOrdes, _deliveryOrders);
+                OrderCreater.CreateOrUpdateOrder(intermediateOrdes, deliveryOrders);
             }
             catch
             {
