@@ -56,12 +56,12 @@ namespace LormeDor.Plugins.Front.Dravaren
         {
             try
             {
-                // Handlers are attached after Connect, so messages that arrive during the
-                // handshake are missed.
-                _ws.Connect();
-
+                // Handlers are attached before Connect, so a call sent right after the handshake
+                // is answered.
                 _ws.OnMessage += OnMessageHandler;
                 _ws.OnError += OnErrorHandler;
+
+                _ws.Connect();
 
                 TimerCallback callBackToCheckConnecion = new TimerCallback(ConnectionCheck);
                 // Both timers first fire after 5 s, then every TimeWebSoketSecond seconds.
@@ -95,9 +95,9 @@ namespace LormeDor.Plugins.Front.Dravaren
                 };
             var description = new RpcRequestConstructor<Dictionary<string, string>>("Ping", paramser);
 
-            // Goes through _instance, so it only works after GetInstance has set it; pings are
+            // Sent on this client's own socket, also after Disconnect has let go of it; pings are
             // also sent while the socket is down, and those failures are only logged.
-            _instance.SendAndLog("Ping", description.ResultRequest);
+            SendAndLog("Ping", description.ResultRequest);
         }
         public void OnErrorHandler(Object sender, WebSocketSharp.ErrorEventArgs e)
         {
@@ -202,12 +202,12 @@ namespace LormeDor.Plugins.Front.Dravaren
             {
                 if (_ws.IsAlive)
                 {
+                    // Set while the link is up, so its loss is logged once.
+                    _changeConnectStatus = true;
                     _checkConnection.Change(_timerCallBackTimeOut, _timerCallBackTimeOut);
                 }
                 else
                 {
-                    // This flag is never set to true in the code shown, so the "lost" message does
-                    // not appear.
                     if (_changeConnectStatus)
                     {
                         PluginContext.Log.Info($"Connection to websocket  {_url}  lost =(");
@@ -240,9 +240,13 @@ namespace LormeDor.Plugins.Front.Dravaren
 
         public WebSocketClient Disconnect()
         {
+            // The timers stop, so the socket stays closed, and the next GetInstance builds a new
+            // client.
+            _checkConnection?.Dispose();
+            _pingConnectionWS?.Dispose();
+            _instance = null;
             _ws.Close();
-            // Returns null so callers can clear their reference in one assignment; the timers keep
-            // running.
+            // Returns null so callers can clear their reference in one assignment.
             return null;
         }
     }

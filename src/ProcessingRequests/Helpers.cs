@@ -32,7 +32,8 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
             try
             {
 
-                var order = PluginContext.Operations.TryGetOrderById(reserveId);
+                // An unknown id throws here and the catch below reports it.
+                var order = PluginContext.Operations.GetOrderById(reserveId);
 
                 // A closed or deleted order counts as already settled and reports success, so a
                 // repeated request does not pay it twice.
@@ -88,7 +89,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
                 {
                     // Only non-prepaid payments are removed, so prepayments stay on the order and
                     // the received payments are added alongside them.
-                    foreach (var payment in order.Payments.Where(w => !w.IsPrepay))
+                    foreach (var payment in addOrder.Payments.Where(w => !w.IsPrepay))
                     {
                         session.DeletePaymentItem(payment, addOrder);
                         PluginContext.Log.Info($"Delete type = { payment.Type.Kind }, sum = { payment.Sum }");
@@ -133,7 +134,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
                 }
 
                 // Add tips
-                AddTipsToOrder(order, tips, credentials);
+                AddTipsToOrder(addOrder, tips, credentials);
 
                 PluginContext.Operations.SubmitChanges(credentials, session);
 
@@ -145,9 +146,9 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
                 PluginContext.Operations.PayOrder(credentials, addOrder, null);
                                 
                 // The notice uses the first table of the order, as does the warning in the catch
-                // block.
+                // block; an order with no table, such as a delivery, shows none.
                 PluginContext.Operations.AddNotificationMessage(
-                $"{Resources.Table} {order.Tables[0].Number} {Resources.TablePayed}.",
+                $"{Resources.Table} {order.Tables.FirstOrDefault()?.Number} {Resources.TablePayed}.",
                 $"{"Dravaren"}", null);
                 PluginContext.Log.Info("Remote payment processed successfully. ");
                 return true;
@@ -156,8 +157,8 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
             {
 
                 // The order is looked up again here because the variable from the try block cannot
-                // be used in this block.
-                PluginContext.Operations.AddWarningMessage($"{Resources.Table} {PluginContext.Operations.TryGetOrderById(reserveId).Tables[0].Number} { Resources.TableNorPayed}", "Dravaren", null);
+                // be used in this block; it may not exist or have no table.
+                PluginContext.Operations.AddWarningMessage($"{Resources.Table} {PluginContext.Operations.TryGetOrderById(reserveId)?.Tables.FirstOrDefault()?.Number} { Resources.TableNorPayed}", "Dravaren", null);
                 PluginContext.Log.Error($"Error in AddPayOrder method {ex}");
                 return false;
             }
@@ -170,8 +171,10 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
         /// <param name="payment">Данные о платеже</param>
         public static IPaymentType GetPaymentType(PaymentItem payment)
         {
-            // Returns the payment type whose id equals the received Guid.
-            return PluginContext.Operations.TryGetPaymentTypeById(payment.Guid);
+            // Returns the payment type whose id equals the received Guid; an unknown id fails the
+            // payment with its own message.
+            return PluginContext.Operations.TryGetPaymentTypeById(payment.Guid)
+                ?? throw new Exception($"Could't find PaymentTypeId with id - { payment.Guid }");
         }
 
         /// <summary>
@@ -191,6 +194,10 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests
             var donationType = PluginContext.Operations.GetDonationTypesCompatibleWith(order).FirstOrDefault(dt =>
                 dt.PaymentTypes.Any(pt =>
                     pt.Id == tips.TipTypeId));
+            if (donationType == null)
+            {
+                throw new Exception($"Could't find TipTypeId with id - { tips.TipTypeId }");
+            }
             var paymentType = donationType.PaymentTypes
                 .FirstOrDefault(pt => pt.Id == tips.TipTypeId);
 

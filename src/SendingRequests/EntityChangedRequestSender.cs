@@ -23,9 +23,9 @@ namespace LormeDor.Plugins.Front.Dravaren.SendingRequests
             {
                 PluginContext.Log.Info($"line 22 {realOrder.Status}");
 
-                // Only the New status counts as busy; every other status, including closed,
-                // reports the tables as free.
-                var status = realOrder.Status == Resto.Front.Api.Data.Orders.OrderStatus.New ? "busy" : "free";
+                // An open order (New or Bill) keeps its tables busy, as GetActiveTables reports
+                // them; a closed or deleted one frees them.
+                var status = realOrder.Status < Resto.Front.Api.Data.Orders.OrderStatus.Closed ? "busy" : "free";
 
                 if (status != null)
                 {

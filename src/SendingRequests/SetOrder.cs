@@ -22,22 +22,23 @@ namespace LormeDor.Plugins.Front.Dravaren.SendingRequests
         {
             try
             {
-                var credentials = PluginContext.Operations.AuthenticateByPin("YOUR_PIN");
+                var credentials = PluginContext.Operations.AuthenticateByPin(AppSettings.Default.Pin);
                 IOrder order = null;
 
-                // Keeps the last order in the list that has at least one table. The order stays
-                // null when no order has a table.
+                // Keeps the last open order in the list that has at least one table. The order
+                // stays null when no open order has a table.
                 foreach (var item in PluginContext.Operations.GetOrders())
                 {
-                    if (item.Tables.FirstOrDefault() != null)
+                    if (item.Tables.FirstOrDefault() != null && item.Status < OrderStatus.Closed)
                     {
                         order = item;
                     }
                 }
 
                 // Printing happens before the request is built, so a print failure means no
-                // request is built.
-                PluginContext.Operations.PrintBillCheque(credentials, order, default(PrinterSelectionMode));
+                // request is built; with no order there is no bill, and the request is still built.
+                if (order != null)
+                    PluginContext.Operations.PrintBillCheque(credentials, order, default(PrinterSelectionMode));
 
                 var response = new RpcRequestConstructor<IOrder>("GetOrder", order);
                 PluginContext.Log.Info(response.ResultRequest ?? "");

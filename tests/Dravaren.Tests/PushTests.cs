@@ -1,3 +1,4 @@
+using LormeDor.Plugins.Front.Dravaren;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 using Xunit;
@@ -66,7 +67,8 @@ namespace Dravaren.Tests
 
             terminal.Operations.PrintBillCheque(null, order, default);
             Assert.True(TerminalFixture.WaitUntil(() => _fixture.TableStatusPushes(order.Number).Length == 2));
-            Assert.Equal("free", (string)Single(_fixture.TableStatusPushes(order.Number)[1], "11"));
+            // A billed order still holds its table, as GetActiveTables reports it.
+            Assert.Equal("busy", (string)Single(_fixture.TableStatusPushes(order.Number)[1], "11"));
 
             terminal.MoveOrder(order, new[] { 12 });
             Assert.True(TerminalFixture.WaitUntil(() => _fixture.TableStatusPushes(order.Number).Length == 3));
@@ -101,6 +103,20 @@ namespace Dravaren.Tests
                 Assert.Contains($"\"method\":\"{method}\"", text);
             Assert.Contains("\"name\":\"Anna Waiter\"", text);
             Assert.Contains($"BILL #{order.Number}<", text);
+
+            // A terminal with no open order on a table prints no bill and still logs the request.
+            var empty = _fixture.NewTerminal(out var output);
+            try
+            {
+                empty.Activate();
+                DravarenPlugin.SetInfo(default);
+                Assert.Contains("\"method\":\"GetOrder\",\"params\":null", output.ToString());
+                Assert.Empty(empty.Operations.Printed);
+            }
+            finally
+            {
+                _fixture.Terminal.Activate();
+            }
         }
     }
 }

@@ -37,6 +37,12 @@ namespace Dravaren.Tests
             Assert.Equal(_fixture.Settings["Key"], _fixture.Server.Keys.First());
             Assert.True(TerminalFixture.WaitUntil(() => _fixture.Frames().Any(f =>
                 (string)f["method"] == "Ping" && (string)f["params"]["message"] == "testConnection")));
+
+            // The restart button connects again at once, not on a later reconnect tick.
+            var connections = _fixture.Server.Keys.Count;
+            _fixture.Terminal.Press("Restart WebSocket client");
+            Assert.True(TerminalFixture.WaitUntil(() => _fixture.Server.Keys.Count == connections + 1, 1));
+            Assert.True((bool)Result("Ping", new { message = "testConnection" }));
         }
 
         [Fact]
@@ -47,6 +53,17 @@ namespace Dravaren.Tests
             var borscht = products.First(p => (string)p["name"] == "Borscht");
             Assert.Equal("Hot dishes", (string)borscht["category"]);
             Assert.Equal("250", (string)borscht["price"]);
+            // A product with no category is listed too.
+            var tea = new Product { Id = Guid.NewGuid(), Name = "Tea", Price = 80 };
+            _data.Products.Add(tea);
+            try
+            {
+                Assert.Null((string)Result("GetAllProducts").Single(p => (string)p["name"] == "Tea")["category"]);
+            }
+            finally
+            {
+                _data.Products.Remove(tea);
+            }
 
             var halls = Result("GetHalls");
             Assert.Equal(_data.Sections.Select(s => s.Name), halls.Select(h => (string)h["name"]));
@@ -123,6 +140,12 @@ namespace Dravaren.Tests
             Assert.Equal("Service charge", Assert.Single(order.Discounts).DiscountType.Name);
             Assert.Equal(50m, Assert.Single(order.Donations).Sum);
             Assert.Equal(TipsByCard, order.Donations[0].PaymentType.Id);
+
+            // A delivery has no table: it is paid and the answer says so.
+            var delivery = _fixture.Terminal.CreateDelivery("70000000001", "Kompot");
+            var paid = Result("PayOrder", new { tableOrOrder = delivery.Id, payments = new[] { new { paymentTypeId = Cash, sum = 100m } } });
+            Assert.True((bool)paid["result"]);
+            Assert.Equal(OrderStatus.Closed, delivery.Status);
         }
 
         [Fact]
@@ -149,6 +172,13 @@ namespace Dravaren.Tests
             });
             Assert.False((bool)shortPaid);
             Assert.Equal(OrderStatus.New, order.Status);
+
+            // Paid by table, the payments go to one order: the next order on the table stays open.
+            var next = _fixture.Terminal.CreateOrder(13, "Kompot");
+            Assert.True((bool)Result("PayOrder", new { tableOrOrder = order.Tables[0].Id, payments = new[] { new { paymentTypeId = Cash, sum = 250m } } })["result"]);
+            Assert.Equal(OrderStatus.Closed, order.Status);
+            Assert.Equal(OrderStatus.New, next.Status);
+            Assert.Empty(next.Payments);
         }
 
         [Fact]
@@ -160,8 +190,9 @@ namespace Dravaren.Tests
             Assert.True((bool)Result("PayByRewards", new { guestData = new { phoneNo = client.Phone }, orderId = order.Id }));
             Assert.Equal(client.Id, order.ClientId);
 
-            var unknown = Result("PayByRewards", new { guestData = new { phoneNo = "70000000000" }, orderId = order.Id });
-            Assert.Contains("Client with number '70000000000' doesn't exist", unknown.ToString());
+            var unknown = _fixture.Call("PayByRewards", new { guestData = new { phoneNo = "70000000000" }, orderId = order.Id })["error"];
+            Assert.Equal(-27000, (int)unknown["code"]);
+            Assert.Equal("Client with number '70000000000' doesn't exist", (string)unknown["message"]);
             Assert.Single(order.Guests);
         }
 

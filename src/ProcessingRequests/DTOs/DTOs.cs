@@ -82,7 +82,7 @@ public class Items {}
         /// <summary>
         /// Столы.
         /// </summary>
-        [JsonProperty("Tables")]
+        [JsonProperty("tables")]
         public List<Table> Tables {get; set;}
 
         [JsonProperty("openTime")]

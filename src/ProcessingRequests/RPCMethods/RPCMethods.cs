@@ -67,13 +67,15 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 if (client == null) {
                     string error = "Client with number '" + guestData.Phone + "' doesn't exist";
                     PluginContext.Log.Error(error);
-                    return new JsonRpcException(-27000, error, null);
+                    throw new JsonRpcException(-27000, error, null);
                 }
                 var order = PluginContext.Operations.GetOrderById(orderId);
                 PluginContext.Operations.AddClientToOrder(credentials, order, client);
+            } catch (JsonRpcException) {
+                throw;
             } catch (Exception ex) {
                 PluginContext.Log.Error($"Error in PayByRewards method {ex}");
-                return new JsonRpcException(-27000, $"Error in PayOrder method {ex}", null);
+                throw new JsonRpcException(-27000, $"Error in PayOrder method {ex}", null);
             }
             return true;
         }
@@ -121,7 +123,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                         type = item.Type.ToString(),
                         measuringUnitName = item.MeasuringUnitName,
                         price = item.Price.ToString(),
-                        category = item.Category.Name.ToString(),
+                        category = item.Category?.Name.ToString(),
                         foodValueCaloricity = item.FoodValueCaloricity,
                         foodValueCarbohydrate = item.FoodValueCarbohydrate,
                         foodValueProtein = item.FoodValueProtein,
@@ -326,9 +328,11 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 else {
                     var activeOrders = PluginContext.Operations.GetOrders(false, false).Where(o => 
                         o.Status < Resto.Front.Api.Data.Orders.OrderStatus.Closed && !o.IsBanquetOrder).ToList();
+                    // The payments are for one order: the first open order on the table is paid.
                     foreach (var item in activeOrders) {
                         if (item.Tables.FirstOrDefault(rce => rce.Id == tableOrOrder) != null) {
                             answer = Helpers.PayOrder(item.Id, credentials, payments, tips, surcharges);
+                            break;
                         }
                     }
                 }
@@ -337,10 +341,10 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 return false;
             } catch (JsonRpcException ex) {
                 PluginContext.Log.Error($"Error in PayOrder method {ex}");
-                return ex;
+                throw;
             } catch (Exception ex) {
                 PluginContext.Log.Error($"Error in PayOrder method {ex}");
-                return new JsonRpcException(-27000, $"Error in PayOrder method {ex}", null);
+                throw new JsonRpcException(-27000, $"Error in PayOrder method {ex}", null);
             }
         }
 
