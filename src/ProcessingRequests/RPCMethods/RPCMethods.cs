@@ -323,7 +323,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 var order = PluginContext.Operations.TryGetOrderById(tableOrOrder);
                 if (order != null) {
                     answer = Helpers.PayOrder(order.Id, credentials, payments, tips, surcharges);
-                    return new b<bool>(answer);
+                    return new RpcResult<bool>(answer);
                 }
                 else {
                     var activeOrders = PluginContext.Operations.GetOrders(false, false).Where(o => 
@@ -337,7 +337,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                     }
                 }
                 if (answer)
-                    return new b<bool>(answer);
+                    return new RpcResult<bool>(answer);
                 return false;
             } catch (JsonRpcException ex) {
                 PluginContext.Log.Error($"Error in PayOrder method {ex}");

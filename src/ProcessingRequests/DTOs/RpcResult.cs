@@ -3,9 +3,9 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.DTOs
     /// <summary>
     /// Wraps a remote call's answer as {"result": value}.
     /// </summary>
-    public class b<T>
+    public class RpcResult<T>
     {
-        public b(T result)
+        public RpcResult(T result)
         {
             this.result = result;
         }
