@@ -125,17 +125,17 @@ namespace LormeDor.Plugins.Front.Dravaren
                     }
                     var result = JsonRpcProcessor.Process(e.Data, processId, null);
 
-                    string Res1 = result.Result;
+                    string reply = result.Result;
 
                     // Replies that report EntityAlreadyInUseException are dropped and not sent
                     // back, so the caller gets no response.
-                    if (Res1.Contains("EntityAlreadyInUseException catched"))
+                    if (reply.Contains("EntityAlreadyInUseException catched"))
                     {
                         //Здесь не надо логгировать, поскольку в логах дублируются сообщения.
                     }
                     else
                     {
-                        byte[] bytedata = Encoding.UTF8.GetBytes(Res1);
+                        byte[] bytedata = Encoding.UTF8.GetBytes(reply);
 
                         // A reply is sent only on an open socket; otherwise it is lost, although
                         // it is still logged.
@@ -148,7 +148,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                             PluginContext.Log.Info($"\n **************************************" +
                                 $" \n IIKO=>Dravaren : " +
                                 $"\n **************************************" +
-                                $" \n {Res1}" +
+                                $" \n {reply}" +
                                 $"\n **************************************" +
                                 $" \n ");
                         }

@@ -16,13 +16,13 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
     {
         private readonly List<PreviewResult> _previewResults;
 
-        private IDeliveryOrder _orders;
+        private IDeliveryOrder _delivery;
 
-        public AllOrdersWPF(List<PreviewResult> previewResults, IDeliveryOrder orders)
+        public AllOrdersWPF(List<PreviewResult> previewResults, IDeliveryOrder delivery)
         {
             InitializeComponent();
             _previewResults = previewResults;
-            _orders = orders;
+            _delivery = delivery;
 
             Resources.Add(SystemParameters.VerticalScrollBarWidthKey, 50.0);
 
@@ -119,7 +119,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
                 return;
             }
 
-            var IntermediateData = HistoryHelper.OlapResultToIntermediateData(order);
+            var intermediateData = HistoryHelper.OlapResultToIntermediateData(order);
 
             // Opens the details window on the dispatcher of Application.Current, and waits until
             // the modal window is closed.
@@ -127,7 +127,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
             {
                 // This window is passed so the details window can close it after creating a
                 // delivery.
-                new OrderHistoryWindow(IntermediateData, _orders, this) { AllowsTransparency = true, Owner = null }.ShowDialog();
+                new OrderHistoryWindow(intermediateData, _delivery, this) { AllowsTransparency = true, Owner = null }.ShowDialog();
             });
         }
 

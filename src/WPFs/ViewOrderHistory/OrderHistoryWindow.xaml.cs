@@ -21,7 +21,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         /// Static so the screen-change handler, which is static, can reach the target delivery
         /// after this window has closed; each new window overwrites it.
         /// </summary>
-        private static IDeliveryOrder _deliveryOrders;
+        private static IDeliveryOrder _delivery;
 
         /// <summary>
         /// Static like the delivery above; a failed update hands the handler the selection and
@@ -41,10 +41,10 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
 
         private int _numberProducts;
 
-        public OrderHistoryWindow(DTOs.IntermediateData intermediateOrdes, IDeliveryOrder orders, AllOrdersWPF window)
+        public OrderHistoryWindow(DTOs.IntermediateData intermediateOrdes, IDeliveryOrder delivery, AllOrdersWPF window)
         {
             InitializeComponent();
-            _deliveryOrders = orders;
+            _delivery = delivery;
             _intermediateOrdes = intermediateOrdes;
             // Widens the vertical scroll bar to 50 for touch use.
             Resources.Add(SystemParameters.VerticalScrollBarWidthKey, 50.0);
@@ -118,26 +118,26 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
             _intermediateOrdes.Modifiers = _orders.Where(w => w.NeedToAdd && w.Item is DTOs.Modifier).Select(s => s.Item as DTOs.Modifier).ToList();
             try
             {
-                OrderCreater.CreateOrUpdateOrder(_intermediateOrdes, _deliveryOrders);
+                OrderCreater.CreateOrUpdateOrder(_intermediateOrdes, _delivery);
 
                 // A null delivery means a new one was created rather than goods added to an
                 // existing one.
-                if (_deliveryOrders != null)
-                    PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.GoodsAddedNotify} #{_deliveryOrders.Number}", "Dravaren");
+                if (_delivery != null)
+                    PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.GoodsAddedNotify} #{_delivery.Number}", "Dravaren");
                 else
                     PluginContext.Operations.AddNotificationMessage(Properties.Resources.NewDeliveryCreated ?? "", "Dravaren");
             }
             catch
             {
-                if (_deliveryOrders != null)
+                if (_delivery != null)
                 {
                     // When adding to an existing delivery fails, the update is retried once the
                     // screen changes to anything but the delivery edit screen.
                     var failedOrder = _intermediateOrdes;
-                    var failedDelivery = _deliveryOrders;
+                    var failedDelivery = _delivery;
                     _subscriptions.Add(PluginContext.Notifications.ScreenChanged.Where(w => !(w is IDeliveryOrderEditScreen)).Subscribe<IScreen>(screen => OutFromDelivety(failedOrder, failedDelivery)));
 
-                    PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.ActionsToAddItemsNotify} #{_deliveryOrders.Number}", "Dravaren");
+                    PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.ActionsToAddItemsNotify} #{_delivery.Number}", "Dravaren");
                 }
                 else
                 {
@@ -153,12 +153,12 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         /// <summary>
         /// Обработчик выхода с экрана доставки
         /// </summary>
-        private static void OutFromDelivety(DTOs.IntermediateData intermediateOrdes, IDeliveryOrder deliveryOrders)
+        private static void OutFromDelivety(DTOs.IntermediateData intermediateOrdes, IDeliveryOrder delivery)
         {
             // Обновление заказа
             try
             {
-                OrderCreater.CreateOrUpdateOrder(intermediateOrdes, deliveryOrders);
+                OrderCreater.CreateOrUpdateOrder(intermediateOrdes, delivery);
             }
             catch
             {
