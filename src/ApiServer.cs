@@ -156,8 +156,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                 logout.GetResponse().Close();
 
                 PluginContext.Log.Info("DeserializeObject (Olap)");
-                var apiResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<T>(response);
-                return apiResponse;
+                return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(response);
             }
             catch (WebException ex)
             {

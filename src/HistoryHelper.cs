@@ -167,7 +167,7 @@ namespace LormeDor.Plugins.Front.Dravaren
                 doc.Add(lline);
                 doc.Add(new XElement("pair",
                             new XAttribute("left", Resources.FullAmount + ":"),
-                            new XAttribute("right", $"{Convert.ToDecimal(orderInfo.DishDiscountSumInt + orderInfo.DiscountSum)}")));
+                            new XAttribute("right", $"{orderInfo.DishDiscountSumInt + orderInfo.DiscountSum}")));
 
                 // OrderDiscounts may hold one GUID or a list of them; a text that parses as a GUID
                 // is read as a single one, otherwise as a JSON array. An order with no discount

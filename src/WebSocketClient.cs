@@ -63,12 +63,10 @@ namespace LormeDor.Plugins.Front.Dravaren
 
                 _ws.Connect();
 
-                TimerCallback callBackToCheckConnecion = new TimerCallback(ConnectionCheck);
                 // Both timers first fire after 5 s, then every TimeWebSoketSecond seconds.
-                _checkConnection = new Timer(callBackToCheckConnecion, null, 5000, _timerCallBackTimeOut);
+                _checkConnection = new Timer(ConnectionCheck, null, 5000, _timerCallBackTimeOut);
 
-                TimerCallback callBackToPingConnection = new TimerCallback(BackgroundPingConnection);
-                _pingConnectionWS = new Timer(callBackToPingConnection, null, 5000, _timerCallBackTimeOut);
+                _pingConnectionWS = new Timer(BackgroundPingConnection, null, 5000, _timerCallBackTimeOut);
 
                 if (_ws.IsAlive)
                 {

@@ -47,8 +47,7 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                 CashCheque cashCheque = new CashCheque();
                 var qr = string.Format("{0}/{1}/{2}", AppSettings.Default.QrUrl, AppSettings.Default.CompanyBranchId, guid);
                 XElement doc = new XElement("doc");
-                var MakeListQr = MakeQr(qr);
-                doc.Add(MakeListQr);
+                doc.Add(MakeQr(qr));
                 cashCheque.AfterCheque = doc;
                 return cashCheque;
             }
@@ -67,8 +66,7 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                 BillCheque billCheque = new BillCheque();
                 var qr = string.Format("{0}/{1}/{2}", AppSettings.Default.QrUrl, AppSettings.Default.CompanyBranchId, guid);
                 XElement doc = new XElement("doc");
-                var MakeListQr = MakeQr(qr);
-                doc.Add(MakeListQr);
+                doc.Add(MakeQr(qr));
                 // On a bill the QR block goes after the footer, not after the cheque as on
                 // receipts.
                 billCheque.AfterFooter = doc;
@@ -123,16 +121,15 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
                 ChequeDTO chequeDTO;
                 using (StreamReader r = new StreamReader(Path.Combine(PluginContext.Integration.GetDataStorageDirectoryPath(), "ChequeContent.json")))
                 {
-                    var json = r.ReadToEnd();
-                    chequeDTO = JsonConvert.DeserializeObject<ChequeDTO>(json);
+                    chequeDTO = JsonConvert.DeserializeObject<ChequeDTO>(r.ReadToEnd());
                 }
 
-                var StringList = new List<XElement>();
-                StringList.AddRange(MakeTextLinesQr(chequeDTO.ChequeLinesBefore));
-                StringList.Add(new QRCode(qr));
-                StringList.AddRange(MakeTextLinesQr(chequeDTO.ChequeLineAfter));
+                var elements = new List<XElement>();
+                elements.AddRange(MakeTextLinesQr(chequeDTO.ChequeLinesBefore));
+                elements.Add(new QRCode(qr));
+                elements.AddRange(MakeTextLinesQr(chequeDTO.ChequeLineAfter));
                 PluginContext.Log.Info("QR code successfully generated");
-                return StringList.ToArray();
+                return elements.ToArray();
             }
             catch (Exception exception)
             {
@@ -165,10 +162,9 @@ namespace LormeDor.Plugins.Front.Dravaren.Observers
             {
                 try
                 {
-                    using (StreamReader r = new StreamReader(Path.Combine(PluginContext.Integration.GetDataStorageDirectoryPath(), "ChequeContent.json")))
+                    using (StreamReader r = new StreamReader(path))
                     {
-                        var json = r.ReadToEnd();
-                        JsonConvert.DeserializeObject<ChequeDTO>(json);
+                        JsonConvert.DeserializeObject<ChequeDTO>(r.ReadToEnd());
                     }
                 }
                 catch

@@ -205,10 +205,9 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 var url = $"{AppSettings.Default.QrUrl}/{organizationId}/{tableId}";
                 var doc = new XElement("doc");
                 
-                var beforeyFooter = PrintingObserver.MakeQr(url);
                 var answer = new Resto.Front.Api.Data.Cheques.BillCheque();
 
-                doc.Add(beforeyFooter);
+                doc.Add(PrintingObserver.MakeQr(url));
                 answer.AfterFooter = doc;
                 
                 return answer;

@@ -11,8 +11,7 @@ namespace LormeDor.Plugins.Front.Dravaren.ProcessingRequests.RPCMethods {
                 var userList = new List<Users>();
                 foreach (var user in PluginContext.Operations.GetUsers())
                     userList.Add(new Users { guid = user.Id.ToString(), name = user.Name });
-                var answer = userList.ToArray();
-                RpcRequestConstructor<Users[]> dravarenResponse = new RpcRequestConstructor<Users[]>("GetUsers", answer);
+                RpcRequestConstructor<Users[]> dravarenResponse = new RpcRequestConstructor<Users[]>("GetUsers", userList.ToArray());
                 PluginContext.Log.Info(dravarenResponse.ResultRequest ?? "");
             } catch (JsonRpcException ex) {
                 PluginContext.Log.Error($"Error in GetUsers method {ex}");

@@ -27,7 +27,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
         {
             if (Application.Current?.Dispatcher == null)
                 return default(T);
-            return (T)Application.Current.Dispatcher.Invoke(Callback);
+            return Application.Current.Dispatcher.Invoke(Callback);
         }
 
         static void Initialize()
