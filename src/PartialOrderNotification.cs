@@ -5,9 +5,7 @@ using LormeDor.Plugins.Front.Dravaren.SendingRequests.DTOs;
 using Resto.Front.Api;
 using Resto.Front.Api.Data.Orders;
 
-namespace 
-    LormeDor
-        .Plugins.Front.Dravaren.SendingRequests
+namespace LormeDor.Plugins.Front.Dravaren.SendingRequests
 {
     /// <summary>
     /// Remembers the last known state of each order and sends table status changes when an order's

@@ -33,7 +33,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J15_HistoryButtonAsksThePreviewOfTheLastDaysForThePhone()
+        public void HistoryButtonAsksThePreviewOfTheLastDaysForThePhone()
         {
             var from = _fixture.Text.Length;
             _fixture.Input.Enqueue("+70000000000");
@@ -58,7 +58,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J15_FullDataReportGivesTheOrderRows()
+        public void FullDataReportGivesTheOrderRows()
         {
             var order = PastOrder(DeliveryWithModifiers);
 
@@ -74,7 +74,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J15_PrintHistoryPrintsItemsDiscountAndTotals()
+        public void PrintHistoryPrintsItemsDiscountAndTotals()
         {
             var printed = _fixture.Terminal.Operations.Printed;
 
@@ -104,7 +104,7 @@ namespace Dravaren.Tests
             document.Elements("pair").Select(p => $"{(string)p.Attribute("left")}|{(string)p.Attribute("right")}").ToArray();
 
         [Fact]
-        public void J15_CreateOrUpdateOrderMakesOrExtendsADelivery()
+        public void CreateOrUpdateOrderMakesOrExtendsADelivery()
         {
             var orders = _fixture.Terminal.Data.Orders;
 

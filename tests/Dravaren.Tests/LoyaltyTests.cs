@@ -36,7 +36,7 @@ namespace Dravaren.Tests
             _fixture.Server.Records.Select(JObject.Parse).Last(r => (string)r[field] == value);
 
         [Fact]
-        public void J12_AuthStoresTheTokenThatLaterRequestsCarry()
+        public void AuthStoresTheTokenThatLaterRequestsCarry()
         {
             var authFile = Path.Combine(_fixture.DataFolder, "authData.json");
             File.Delete(authFile);
@@ -53,7 +53,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J13_ClientLookupsAndTheBonusRequest()
+        public void ClientLookupsAndTheBonusRequest()
         {
             foreach (var query in new[] { "phone=79001234567", "card=4000123412341234", "key=qr-key-1001" })
                 Assert.Equal("Ivan", HttpClientDravaren.SendRequest<ClientInfo>(Get, "clients?" + query).Data.FirstName);
@@ -81,7 +81,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J14_DeliveryBonusIsAddedOnceWrittenOffOnPaymentAndPaidOnClosing()
+        public void DeliveryBonusIsAddedOnceWrittenOffOnPaymentAndPaidOnClosing()
         {
             var terminal = _fixture.Terminal;
             var delivery = terminal.CreateDelivery("79001234567", "Borscht*2");
@@ -110,7 +110,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J14_BonusIsCappedByTheBalanceAndUnknownPhonesGetNone()
+        public void BonusIsCappedByTheBalanceAndUnknownPhonesGetNone()
         {
             var terminal = _fixture.Terminal;
             var balance = Balance("c-1002");

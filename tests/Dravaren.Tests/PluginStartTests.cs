@@ -17,7 +17,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J1_StartsWithShippedSettings_RegistersPaymentSystemButtonsAndLogsSettings()
+        public void StartsWithShippedSettings_RegistersPaymentSystemButtonsAndLogsSettings()
         {
             var operations = _fixture.Terminal.Operations;
             Assert.Equal("Dravaren", Assert.Single(operations.PaymentSystems).PaymentSystemKey);
@@ -36,7 +36,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J1_EmptyUrl_ShowsWrongAdressAndAddsNoButton()
+        public void EmptyUrl_ShowsWrongAdressAndAddsNoButton()
         {
             // EnableWS off: disposing a plug-in closes the socket client that all plug-ins share.
             var settings = new Dictionary<string, string>(_fixture.Settings) { ["Url"] = "", ["EnableWS"] = "False" };

@@ -17,7 +17,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J8_BillAndReceiptCarryTheQrLinkBetweenTheChequeLines()
+        public void BillAndReceiptCarryTheQrLinkBetweenTheChequeLines()
         {
             var terminal = _fixture.Terminal;
             var order = terminal.CreateOrder(2, "Borscht");
@@ -39,7 +39,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J9_SessionOpeningAndClosingPushTerminalStatus()
+        public void SessionOpeningAndClosingPushTerminalStatus()
         {
             JToken[] Pushes() => _fixture.Frames().Where(f => (string)f["method"] == "GetTerminalStatus").Select(f => f["params"]).ToArray();
             var before = Pushes().Length;
@@ -58,7 +58,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J10_OrderChangesPushTableStatus()
+        public void OrderChangesPushTableStatus()
         {
             var terminal = _fixture.Terminal;
             var order = terminal.CreateOrder(11, "Kompot");
@@ -91,7 +91,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J11_SetInfoLogsTheRequestsAndPrintsTheLastBill()
+        public void SetInfoLogsTheRequestsAndPrintsTheLastBill()
         {
             var order = _fixture.Terminal.CreateOrder(1, "Pelmeni");
             var from = _fixture.Text.Length;

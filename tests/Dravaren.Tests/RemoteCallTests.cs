@@ -32,7 +32,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J2_ConnectsWithItsKeyAndPings()
+        public void ConnectsWithItsKeyAndPings()
         {
             Assert.Equal(_fixture.Settings["Key"], _fixture.Server.Keys.First());
             Assert.True(TerminalFixture.WaitUntil(() => _fixture.Frames().Any(f =>
@@ -46,7 +46,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J3_ReferenceCallsMatchTheRestaurant()
+        public void ReferenceCallsMatchTheRestaurant()
         {
             var products = Result("GetAllProducts");
             Assert.Equal(_data.Products.Select(p => p.Id.ToString()), products.Select(p => (string)p["guid"]));
@@ -82,7 +82,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J4_TerminalStatusFollowsTheSessionAndPingChecksItsMessage()
+        public void TerminalStatusFollowsTheSessionAndPingChecksItsMessage()
         {
             try
             {
@@ -103,7 +103,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J5_ActiveTablesAndOrdersByOrderOrTable()
+        public void ActiveTablesAndOrdersByOrderOrTable()
         {
             var order = _fixture.Terminal.CreateOrder(2, "Pelmeni*2");
 
@@ -121,7 +121,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J6_PayOrderPutsPaymentsSurchargeAndTipThenCloses()
+        public void PayOrderPutsPaymentsSurchargeAndTipThenCloses()
         {
             var order = _fixture.Terminal.CreateOrder(1, "Borscht*2, Kompot");
             _fixture.Terminal.Operations.PrintBillCheque(null, order, default);
@@ -149,7 +149,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J6_PayOrderRefusesUnknownSurchargeAndShortPayments()
+        public void PayOrderRefusesUnknownSurchargeAndShortPayments()
         {
             var order = _fixture.Terminal.CreateOrder(13, "Borscht");
 
@@ -182,7 +182,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J7_PayByRewardsAddsTheClientByPhone()
+        public void PayByRewardsAddsTheClientByPhone()
         {
             var order = _fixture.Terminal.CreateOrder(12, "Kompot");
             var client = _data.Clients.First();
@@ -197,7 +197,7 @@ namespace Dravaren.Tests
         }
 
         [Fact]
-        public void J8_GetQrGivesTheLinkBetweenTheChequeLines()
+        public void GetQrGivesTheLinkBetweenTheChequeLines()
         {
             var table = _data.Tables.First();
             var qr = Result("GetQr", new { tableId = table.Id, organizationId = "7" }).ToString();
