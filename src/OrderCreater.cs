@@ -121,11 +121,14 @@ namespace LormeDor.Plugins.Front.Dravaren
             }
 
             // A dish with modifiers is added once, as a compound item that carries them.
-            IOrderProductItemStub productItemStub = item.AssignedModifier != null ? null : session.AddOrderProductItem(item.DishAmountInt, productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
             if (item.AssignedModifier != null)
             {
                 INewOrderCompoundItemStub productCompoundStub = session.AddOrderCompoundItem(productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
-                FillOrderItemModifiers(item.AssignedModifier, session, orderStub, productItemStub, productCompoundStub);
+                FillOrderItemModifiers(item.AssignedModifier, session, orderStub, null, productCompoundStub);
+            }
+            else
+            {
+                session.AddOrderProductItem(item.DishAmountInt, productStub, orderStub, guestStub, productSize, OrderItemCourse.NoCourse);
             }
         }
         /// <summary>
