@@ -18,16 +18,15 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
     internal partial class OrderHistoryWindow : Window, IComponentConnector
     {
         /// <summary>
-        /// Static so the screen-change handler, which is static, can reach the target delivery
-        /// after this window has closed; each new window overwrites it.
+        /// The delivery that goods are added to; null creates a new one.
         /// </summary>
-        private static IDeliveryOrder _delivery;
+        private IDeliveryOrder _delivery;
 
         /// <summary>
-        /// Static like the delivery above; a failed update hands the handler the selection and
-        /// delivery it held then, so a window opened later does not change what is re-sent.
+        /// Kept by each window, so a retry after a failed update re-sends this window's selection
+        /// and delivery, whatever window is opened later.
         /// </summary>
-        private static DTOs.IntermediateData _intermediateOrdes = new DTOs.IntermediateData();
+        private DTOs.IntermediateData _intermediateOrdes = new DTOs.IntermediateData();
 
         /// <summary>
         /// Shared across windows; the handler disposes and clears every entry, not just the one it
@@ -133,9 +132,7 @@ namespace LormeDor.Plugins.Front.Dravaren.WPFs.ViewOrderHistory
                 {
                     // When adding to an existing delivery fails, the update is retried once the
                     // screen changes to anything but the delivery edit screen.
-                    var failedOrder = _intermediateOrdes;
-                    var failedDelivery = _delivery;
-                    _subscriptions.Add(PluginContext.Notifications.ScreenChanged.Where(w => !(w is IDeliveryOrderEditScreen)).Subscribe<IScreen>(screen => OutFromDelivety(failedOrder, failedDelivery)));
+                    _subscriptions.Add(PluginContext.Notifications.ScreenChanged.Where(w => !(w is IDeliveryOrderEditScreen)).Subscribe<IScreen>(screen => OutFromDelivety(_intermediateOrdes, _delivery)));
 
                     PluginContext.Operations.AddNotificationMessage($"{Properties.Resources.ActionsToAddItemsNotify} #{_delivery.Number}", "Dravaren");
                 }
